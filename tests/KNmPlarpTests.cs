@@ -13,7 +13,6 @@ public class KNmPlarpTests : IDisposable
 	readonly KNmPlarp plarp = new KNmPlarp();
 	object datos, owner;
 	string error;
-	int numero;
 
 	public KNmPlarpTests()
 	{
@@ -119,7 +118,7 @@ public class KNmPlarpTests : IDisposable
 	{
 		Conectar();
 		Assert.Equal(0, plarp.Procesar(new object[] { 1, 2.5 }, out datos, out error));
-		numero = (int)((object[])datos)[0];
+		int numero = (int)((object[])datos)[0];
 		Assert.Equal(3.5, ((object[])datos)[1]);
 		Assert.Equal(0, plarp.Progreso(new object[] { numero }, out datos, out error));
 		Assert.Equal(new object[] { numero, 100 }, datos);
@@ -144,11 +143,10 @@ public class KNmPlarpTests : IDisposable
 	[Fact]
 	public void LostSessionIsRebuiltOrReported()
 	{
-		PerderSesion();
+		Conectar();
 		Sql("CREATE TABLE reconexion (a)");
 		Sql("INSERT INTO reconexion VALUES (@p1)", "r");
-		host.Abort();
-		host = AppServer.Servicio.Abrir(direccion, "kactus");
+		PerderSesion();
 		object parametros = "";
 		int cuenta;
 		Assert.Equal("r", plarp.AS_GetRecords("reconexion", 0, out cuenta, 0, "", ref parametros, ref owner));
