@@ -56,25 +56,16 @@ namespace KNmPlarpBD
 			catch (CommunicationException cEx)
 			{
 				// The service contract requires a session, so a dropped channel loses the server
-				// session. Reconnect and log in again, then retry once. An exception thrown by the
-				// retry goes straight to the COM caller unwrapped.
+				// session. Reconnect and log in again, but do not resend: the server may already have
+				// applied the delta, so the failure is reported.
 				InicializaServer();
-				Object l_salida = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				if(l_salida == null)
-					return DBNull.Value;
-				else
-					return l_salida;
+				throw new COMException(cEx.GetType().FullName + Message);
 			}
 			catch (TimeoutException tex)
 			{
-				// Timeouts get the same single reconnect-and-retry as communication failures. This
-				// is the only AS_ call besides AS_GetRecords that retries on a timeout.
+				// Timeouts get the same reconnect without a resend as communication failures.
 				InicializaServer();
-				Object l_salida = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				if(l_salida == null)
-					return DBNull.Value;
-				else
-					return l_salida;
+				throw new COMException(tex.GetType().FullName + Message);
 			}
 			catch (System.Exception ex)
 			{	
@@ -165,7 +156,7 @@ namespace KNmPlarpBD
 			}
 			catch (TimeoutException tex)
 			{
-				// Unlike AS_ApplyUpdates and AS_GetRecords, a timeout here is not retried. It is
+				// Unlike AS_GetRecords, a timeout here is not retried. It is
 				// reported with the inactivity message.
 				throw new COMException(tex.GetType().FullName + Message);
 			}
@@ -287,7 +278,7 @@ namespace KNmPlarpBD
 			throw new COMException(g_Txterror);
 	}
 	/// <summary>
-	/// Returns the server's result code. On a communication failure or timeout it returns 0 with
+	/// Returns the server's result code. On a communication failure or timeout it returns 1 with
 	/// the message in p_txtError, instead of throwing.
 	/// </summary>
 	public int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError)
@@ -314,13 +305,13 @@ namespace KNmPlarpBD
 			// code before reading p_data_out.
 			p_data_out = 0;
 			p_txtError = cEx.Message;
-			return 0;
+			return 1;
 		}
 		catch (TimeoutException tex)
 		{
 			p_data_out = 0;
 			p_txtError = tex.Message;
-			return 0;
+			return 1;
 		}
 		catch (System.Exception ex)
 		{
@@ -502,23 +493,15 @@ namespace KNmPlarpBD
 		}
 		catch (CommunicationException cEx)
 		{
-			// The input is cast again inside the handler because the try-block local is out of
-			// scope. Executing SQL again after a lost reply may run the statement twice.
+			// Reconnect, but do not execute the SQL again: after a lost reply the server may have
+			// run the statement already, so the failure is reported.
 			InicializaServer();
-			Object[]  t_DataIN = (Object[]) pDataIN;
-			Object[] t_pDataOUT;
-			int ret = com.EjecutarSQL(t_DataIN, out t_pDataOUT, out pStError);
-                pDataOUT = t_pDataOUT;
-			return ret;
+			throw new COMException(cEx.GetType().FullName + "  " + Message);
 		}
 		catch (TimeoutException tex)
 		{
 			InicializaServer();
-			Object[]  t_DataIN = (Object[]) pDataIN;
-			Object[] t_pDataOUT;
-			int ret = com.EjecutarSQL(t_DataIN, out t_pDataOUT, out pStError);
-                pDataOUT = t_pDataOUT;
-			return ret;
+			throw new COMException(tex.GetType().FullName + "  " + Message);
 		}
 		catch (System.Exception ex)
 		{
@@ -541,17 +524,17 @@ namespace KNmPlarpBD
 		}
 		catch (CommunicationException cEx)
 		{
-			// Procesar does not retry. Transport errors come back as return 0 with the message and
+			// Procesar does not retry. Transport errors come back as return 1 with the message and
 			// pDataOut set to 0, matching ProgramLogin.
 			pDataOut = 0;
 			pStError = cEx.Message;
-			return 0;
+			return 1;
 		}
 		catch (TimeoutException tex)
 		{
 			pDataOut = 0;
 			pStError = tex.Message;
-			return 0;
+			return 1;
 		}
 		catch (System.Exception ex)
 		{
@@ -602,13 +585,15 @@ namespace KNmPlarpBD
 		}
 
 		/// <summary>
-		/// Each call creates a new proxy and replaces com without closing the previous channel.
+		/// Each call creates a new proxy and replaces com, aborting the previous channel.
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB)
 		{
             		g_valueA = valueA;
 			g_valueB = valueB;
 			var proxy = new ServiceWrapper<ServiceReference.IKNmPlarpWCF>(valueA, valueB);
+			if (com != null)
+				((System.ServiceModel.IClientChannel)com).Abort();
 			com = proxy.Channel;
 		}
 

@@ -155,10 +155,10 @@ public class KNmPlarpTests : IDisposable
 		Assert.Equal("System.TimeoutException" + "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
 			Assert.Throws<COMException>(() => plarp.AS_DataRequest("reconexion", DBNull.Value)).Message);
 		PerderSesion();
-		Assert.Equal(0, plarp.ProgramLogin(new object[] { "ana", "secreto" }, out datos, out error));
+		Assert.Equal(1, plarp.ProgramLogin(new object[] { "ana", "secreto" }, out datos, out error));
 		Assert.NotEmpty(error);
 		PerderSesion();
-		Assert.Equal(0, plarp.Procesar(new object[] { 1 }, out datos, out error));
+		Assert.Equal(1, plarp.Procesar(new object[] { 1 }, out datos, out error));
 		Assert.Equal(0, datos);
 		Assert.NotEmpty(error);
 	}
