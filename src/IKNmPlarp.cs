@@ -15,7 +15,7 @@ namespace KNmPlarpBD
 		/// <summary>
 		/// Must be called first, because it creates the channel that every other member uses.
 		/// </summary>
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string serverAddress, string serviceName);
 		int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
 		int Generic(Object pDataIN, out Object pDataOUT);
 		System.DateTime BuscarFechaServidor();

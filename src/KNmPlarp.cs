@@ -34,8 +34,8 @@ namespace KNmPlarpBD
 		/// Connection arguments kept for the same reason, so a reconnect can rebuild the channel
 		/// with them.
 		/// </summary>
-		private string g_valueA;
-		private string g_valueB;
+		private string g_serverAddress;
+		private string g_serviceName;
 
 		public Object AS_ApplyUpdates(string ProviderName, Object Delta, int MaxErrors, out int ErrorCount, ref Object OwnerData)
 		{
@@ -273,7 +273,7 @@ namespace KNmPlarpBD
         /// g_data_in is null and the cast inside ProgramLogin fails.
         /// </summary>
         private void InicializaServer(){
-		Set_Appserver(g_valueA, g_valueB);
+		Set_Appserver(g_serverAddress, g_serviceName);
 		if(ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
 			throw new COMException(g_Txterror);
 	}
@@ -587,11 +587,11 @@ namespace KNmPlarpBD
 		/// <summary>
 		/// Each call creates a new proxy and replaces com, aborting the previous channel.
 		/// </summary>
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string serverAddress, string serviceName)
 		{
-            		g_valueA = valueA;
-			g_valueB = valueB;
-			var proxy = new ServiceWrapper<ServiceReference.IKNmPlarpWCF>(valueA, valueB);
+            		g_serverAddress = serverAddress;
+			g_serviceName = serviceName;
+			var proxy = new ServiceWrapper<ServiceReference.IKNmPlarpWCF>(serverAddress, serviceName);
 			if (com != null)
 				((System.ServiceModel.IClientChannel)com).Abort();
 			com = proxy.Channel;
