@@ -433,8 +433,7 @@ namespace KNmPlarpBD
 		try
 		{
 			Object[]  t_DataIN = (Object[]) pDataIN;
-			int ret = com.GenerarRMT(t_DataIN);
-			return ret;
+			return com.GenerarRMT(t_DataIN);
 		}
 		catch (FaultException exFault)
 		{
